@@ -8,6 +8,8 @@ using UnityEngine;
 using UnityStandardAssets.Characters.ThirdPerson;
 
 public static class Scene {
+	public const float Frame = 0.02f;
+
 	static GameObject Make(string name, float x = 0, float y = 0, float z = 0, GameObject parent = null) {
 		GameObject go = new GameObject(name);
 		go.transform.position = new Vector3(x, y, z);
@@ -107,8 +109,6 @@ public static class Scene {
 		help.HelpText = "Unlock editing to change the effects.";
 		Engine.Step(Frame);
 	}
-
-	public const float Frame = 0.02f;
 }
 
 public static class Program {
