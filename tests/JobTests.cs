@@ -104,7 +104,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void PlayerTwoFallingThriceMakesPlayerOneWin() {
+	public void PlayerOneFallingThriceEndsTheMatchWithP1Win() {
 		FallIntoPit("P1", 3);
 		Assert.Equal("p1", Pit.actualWinner);
 		Assert.Equal("p1", Material("winMsg"));
