@@ -242,6 +242,9 @@ public class WinController : MonoBehaviour {
 	void Update () {
 		//after opportunity to read scores and once ready to restart match
 		if(Input.GetKeyDown("r") && endAnimDone){
+			//one restart per win: R is ignored during the countdown
+			endAnimDone = false;
+			
 			//deactivates players for falls
 			Player1.SetActive(false);
 			Player2.SetActive(false);

@@ -130,8 +130,9 @@ public class JobTests {
 		Assert.Equal("white", Material("p1score1"));
 		Do("wait 1.3");
 		Assert.Equal(-1, At("count_go").position.y, 1);
-		Do("wait 0.7");
+		Do("key r", "wait 0.7");
 		Assert.Equal(-5, At("count_go").position.y, 2);
+		Assert.Equal(-5, At("Count3").position.y, 2);
 		Assert.True(Program.Find("P1").activeSelf);
 		Assert.Equal("(-4.74, 1.07, 1.56)", At("P1").position.ToString());
 		Assert.Equal("(3.48, -0.06, -7.21)", At("P2").position.ToString());
