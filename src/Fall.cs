@@ -37,7 +37,7 @@ public class Fall : MonoBehaviour {
         mainCam.GetComponent<shake>().Shake();
         riseUp.volume = .2f;
         // The argument is a delay in samples, not seconds.
-        riseUp.Play((ulong)30000);
+        riseUp.Play(30000);
     }
     public void rise() {
         iTween.MoveTo(gameObject, iTween.Hash("y", -2.39, "easeType", "easeInOutExpo", "delay", 1.5f, "onstart", "playRise"));

@@ -39,7 +39,7 @@ public class iTween : MonoBehaviour {
 	}
 
 	static float? Number(Dictionary<string, object> args, string key) =>
-		args.TryGetValue(key, out object value) ? Convert.ToSingle(value) : (float?)null;
+		args.TryGetValue(key, out object value) ? Convert.ToSingle(value) : null;
 
 	static IEnumerator Run(GameObject target, Dictionary<string, object> args, PropertyInfo property, Goal goal, bool shake) {
 		float delay = Number(args, "delay") ?? 0, time = Number(args, "time") ?? 1;
